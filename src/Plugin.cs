@@ -93,10 +93,10 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
                             Msisdn        = (string)itemData.Msisdn,
                             NewPlanCode   = (string)itemData.NewPlanCode,
                             NewPlanName   = (string)itemData.NewPlanName,
-                            NewPlanPrice  = double.Parse(newPlanPrice),
+                            NewPlanPrice  = double.Parse(newPlanPrice, CultureInfo.InvariantCulture),
                             OldPlanCode   = (string)itemData.OldPlanCode,
                             OldPlanName   = (string)itemData.OldPlanName,
-                            OldPlanPrice  = double.Parse(oldPlanPrice),
+                            OldPlanPrice  = double.Parse(oldPlanPrice, CultureInfo.InvariantCulture),
                             UserID        = (string)itemData.UserID
                              
                         };

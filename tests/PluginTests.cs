@@ -4,6 +4,7 @@ using EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT;
 using EVBERO.PluginHost.Common.DataContract;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
+using System.Globalization;
 using Xunit;
 
 namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.Tests
@@ -28,6 +29,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.Tests
         [Fact]
         public void RecordsBecomeUpgradeHistory()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var result = Run(Bag(Records));
 
             Assert.Equal(Constant.Plugin_Process_Status_Success, result[Constant.Plugin_Process_Status]);
