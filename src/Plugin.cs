@@ -77,10 +77,9 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
                         var itemData = JsonConvert.DeserializeObject(item);
                         string StartDateString = (string)itemData.DateTime;
                         DateTime StartDate;
-                        // A failed parse is not reported: StartDate keeps default(DateTime),
-                        // 0001-01-01 00:00:00, and the record is still added with that date.
-                        DateTime.TryParseExact(StartDateString, DateUtils.DATE_FORMATS,
-                        CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out StartDate);
+                        // A missing or unreadable date throws, and the call fails with its message.
+                        StartDate = DateTime.ParseExact(StartDateString, DateUtils.DATE_FORMATS,
+                        CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces);
 
                         string oldPlanPrice       = (string)itemData.OldPlanPrice;
                         string newPlanPrice       = (string)itemData.NewPlanPrice;

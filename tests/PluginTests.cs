@@ -43,6 +43,8 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.Tests
             Assert.Equal(new[] { new DateTime(2024, 5, 1, 10, 30, 0), new DateTime(2024, 6, 2, 8, 0, 0) }, history.Select(h => h.DateTime));
             Assert.Equal(new[] { 19.99, 29 }, history.Select(h => h.NewPlanPrice));
             Assert.Equal(new[] { 9.5, 19.99 }, history.Select(h => h.OldPlanPrice));
+            var badDate = Run(Bag(JsonConvert.SerializeObject(new[] { "{\"DateTime\":\"01.05.2024\",\"NewPlanPrice\":1,\"OldPlanPrice\":2}" })));
+            Assert.Equal(Constant.Plugin_Process_Status_Faild, badDate[Constant.Plugin_Process_Status]);
         }
 
         [Fact]
@@ -67,7 +69,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.Tests
         [Fact]
         public void PriceThatIsNoNumberFails()
         {
-            var result = Run(Bag(JsonConvert.SerializeObject(new[] { "{\"NewPlanPrice\":\"abc\"}" })));
+            var result = Run(Bag(JsonConvert.SerializeObject(new[] { "{\"DateTime\":\"2024-05-01 10:30:00\",\"NewPlanPrice\":\"abc\"}" })));
 
             Assert.Equal(Constant.Plugin_Process_Status_Faild, result[Constant.Plugin_Process_Status]);
             Assert.Equal(Assert.Throws<FormatException>(() => double.Parse("abc")).Message, result[Constant.Plugin_Process_Status_Faild_Reason]);
@@ -77,7 +79,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.Tests
         public void PreviousPluginInputTakesPrecedence()
         {
             var bag = Bag(Records);
-            bag.ContextData.Add(Constant.Previous_Plugin_Input, Bag(JsonConvert.SerializeObject(new[] { "{\"TransactionID\":\"P\",\"NewPlanPrice\":1,\"OldPlanPrice\":2}" })));
+            bag.ContextData.Add(Constant.Previous_Plugin_Input, Bag(JsonConvert.SerializeObject(new[] { "{\"TransactionID\":\"P\",\"DateTime\":\"2024-05-01 10:30:00\",\"NewPlanPrice\":1,\"OldPlanPrice\":2}" })));
 
             var history = JsonConvert.DeserializeObject<List<CommissionUpgtradeHistoryDto>>((string)Run(bag)[Constant.Plugin_Process_Key_ActivationHistory]);
 
