@@ -76,9 +76,8 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
                         // reach its fields.
                         var itemData = JsonConvert.DeserializeObject(item);
                         string StartDateString = (string)itemData.DateTime;
-                        DateTime StartDate;
                         // A missing or unreadable date throws, and the call fails with its message.
-                        StartDate = DateTime.ParseExact(StartDateString, DateUtils.DATE_FORMATS,
+                        DateTime StartDate = DateTime.ParseExact(StartDateString, DateUtils.DATE_FORMATS,
                         CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces);
 
                         string oldPlanPrice       = (string)itemData.OldPlanPrice;
