@@ -40,7 +40,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
 
             try
             {
-                List<CommissionUpgtradeHistoryDto> commissionOrderHistoryView = new List<CommissionUpgtradeHistoryDto>();
+                List<CommissionUpgtradeHistoryDto> commissionUpgradeHistory = new List<CommissionUpgtradeHistoryDto>();
 
                 dynamic requestData;
 
@@ -98,7 +98,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
                             UserID        = (string)itemData.UserID
                              
                         };
-                        commissionOrderHistoryView.Add(obj);
+                        commissionUpgradeHistory.Add(obj);
                     }
                 }
 
@@ -106,7 +106,7 @@ namespace EVBERO.CommissionEngine.Plugins.DataManager.UpgradeHistoryFetch.OT
                 // when there are no records.
                 await LongRunningOperationAsync();
 
-                string jsonString = JsonConvert.SerializeObject(commissionOrderHistoryView);
+                string jsonString = JsonConvert.SerializeObject(commissionUpgradeHistory);
                 // The records are stored as a single JSON array under the ActivationHistory key.
                 // An empty input yields "[]".
                 result.ResultBag.ContextData.Add(Constant.Plugin_Process_Key_ActivationHistory, jsonString);
